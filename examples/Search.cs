@@ -1,4 +1,5 @@
 #:project ../src/GarnoDor/GarnoDor.csproj
+#:property PublishAot=false
 // Searches the DirektInfo register for the words given, e.g. `dotnet run examples/Search.cs -- kari nordmann`
 using System;
 using GarnoDor;
