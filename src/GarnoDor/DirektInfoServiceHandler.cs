@@ -27,18 +27,17 @@ namespace GarnoDor
             try
             {
                 searchcondition = searchcondition.ToLower();
-                searchcondition = searchcondition.Replace(' ', '+');
                 searchcondition = searchcondition.Replace('æ', 'a');
                 searchcondition = searchcondition.Replace('ø', 'o');
                 searchcondition = searchcondition.Replace('å', 'a');
                 List<DirektInfoPerson> persons = new List<DirektInfoPerson>();
-                Uri uriSreach = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + searchcondition + "&from=1&to=50&format=xml");
+                Uri uriSreach = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + WebUtility.UrlEncode(searchcondition) + "&from=1&to=50&format=xml");
                 HttpWebRequest request = WebRequest.Create(uriSreach) as HttpWebRequest;
                 XmlDocument doc;
                 StreamReader reader;
                 using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
                 {
-                    reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF7);
+                    reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                     doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.Load(reader);

@@ -55,7 +55,7 @@ namespace DirektInfo
             XElement answer = new XElement("result", new XElement("count", hits.Length),
                 new XElement("hits", hits.Skip(from - 1).Take(to - from + 1)));
             context.Response.ContentType = "text/xml";
-            context.Response.Close(Encoding.UTF7.GetBytes("<?xml version=\"1.0\"?>" + answer), false);
+            context.Response.Close(Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?>" + answer), false);
         }
 
         /// <summary>

@@ -33,13 +33,14 @@ namespace GarnoDor.Tests
             Assert.Equal("22334455", kari.Phone);
             Assert.Equal("91234567", kari.Mobile);
             Assert.Equal(new DateTime(1980, 5, 17), kari.BirthDate);
-            Assert.Equal(2, DirektInfoServiceHandler.SearchPerson("nordmann").Count);
+            Assert.Equal(3, DirektInfoServiceHandler.SearchPerson("nordmann").Count);
+            Assert.Equal("Nordmann & Sønn AS", Assert.Single(DirektInfoServiceHandler.SearchPerson("Nordmann & Sønn")).Name);
         }
 
         [Fact]
         public void SearchByPhoneNumberFindsCompanyByItsExtraText()
         {
-            Assert.Equal("Fjordkraft Rørlegger AS", Assert.Single(DirektInfoServiceHandler.SearchPerson("55667788")).Name);
+            Assert.Equal("Nordmann & Sønn AS", Assert.Single(DirektInfoServiceHandler.SearchPerson("55667788")).Name);
         }
 
         [Fact]
