@@ -31,8 +31,8 @@ namespace GarnoDor
                 searchcondition = searchcondition.Replace('ø', 'o');
                 searchcondition = searchcondition.Replace('å', 'a');
                 List<DirektInfoPerson> persons = new List<DirektInfoPerson>();
-                Uri uriSreach = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + WebUtility.UrlEncode(searchcondition) + "&from=1&to=50&format=xml");
-                HttpWebRequest request = WebRequest.Create(uriSreach) as HttpWebRequest;
+                Uri uriSearch = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + WebUtility.UrlEncode(searchcondition) + "&from=1&to=50&format=xml");
+                HttpWebRequest request = WebRequest.Create(uriSearch) as HttpWebRequest;
                 XmlDocument doc;
                 StreamReader reader;
                 using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
@@ -50,7 +50,7 @@ namespace GarnoDor
                     string lastName = "";
                     string extraText = "";
                     string streetAddress = "";
-                    string houseNumer = "";
+                    string houseNumber = "";
                     string entrance = "";
                     string pincode = "";
                     string birthdate = "";
@@ -83,7 +83,7 @@ namespace GarnoDor
                                         streetAddress = personVariable.InnerText;
                                         break;
                                     case "husnr":
-                                        houseNumer = personVariable.InnerText;
+                                        houseNumber = personVariable.InnerText;
                                         break;
                                     case "oppgang":
                                         entrance = personVariable.InnerText;
@@ -106,7 +106,7 @@ namespace GarnoDor
                     {
                         person.Name = extraText;
                     }
-                    person.Address = streetAddress + " " + houseNumer + entrance;
+                    person.Address = streetAddress + " " + houseNumber + entrance;
                     person.PinCode = pincode;
                     for (int ii = 0; ii < numbers.Count; ii++)
                     {
