@@ -32,10 +32,10 @@ namespace GarnoDor
                 searchcondition = searchcondition.Replace('å', 'a');
                 List<DirektInfoPerson> persons = new List<DirektInfoPerson>();
                 Uri uriSearch = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + WebUtility.UrlEncode(searchcondition) + "&from=1&to=50&format=xml");
-                HttpWebRequest request = WebRequest.Create(uriSearch) as HttpWebRequest;
+                WebRequest request = WebRequest.Create(uriSearch);
                 XmlDocument doc;
                 StreamReader reader;
-                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                using (WebResponse response = request.GetResponse())
                 {
                     reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                     doc = new XmlDocument();
