@@ -34,13 +34,11 @@ namespace GarnoDor
                 Uri uriSearch = new Uri("http://bedrift.telefonkatalogen.no/tk/search.php?username=YOUR_USERNAME&password=YOUR_PASSWORD&qry=" + WebUtility.UrlEncode(searchcondition) + "&from=1&to=50&format=xml");
                 WebRequest request = WebRequest.Create(uriSearch);
                 XmlDocument doc;
-                StreamReader reader;
                 using (WebResponse response = request.GetResponse())
                 {
-                    reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                     doc = new XmlDocument();
                     doc.XmlResolver = null;
-                    doc.Load(reader);
+                    doc.Load(new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8));
                 }
                 XmlNode source = doc.FirstChild.NextSibling.ChildNodes[1];
                 foreach (XmlNode node in source.ChildNodes)
